@@ -1,11 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using System.Xml;
-using System.Windows.Resources;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Xml.Linq;
