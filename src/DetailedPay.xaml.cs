@@ -408,9 +408,8 @@ namespace PDIM
                     // Runs before the parse below so that empty boxes count as 0.
                     this.ToZero();
                     XDocument document = XDocument.Load(fileStream);
-                    // Selected by date only. The loop checks timetitle per element, but the writes
-                    // go to First(), so when the earliest project of the date is not the one for
-                    // this part of the day, that one is overwritten instead.
+                    // Selected by date only. The loop finds this part's detail record, which takes
+                    // the six boxes; the part total and dailymoney go to First(), the day's record.
                     IEnumerable<XElement> updateitem = from el in document.Descendants("project")
                                                        where el.Attribute("createdate").Value.ToString() == NavigationContext.QueryString["time"].ToString()
                                                        select el;
@@ -427,12 +426,12 @@ namespace PDIM
                             
                             if (xElement.Attribute("timetitle").Value == timetitle)
                             {
-                                updateitem.First().SetAttributeValue("textOne", textOne.Text);
-                                updateitem.First().SetAttributeValue("textTwo", textTwo.Text);
-                                updateitem.First().SetAttributeValue("textThree", textThree.Text);
-                                updateitem.First().SetAttributeValue("textFour", textFour.Text);
-                                updateitem.First().SetAttributeValue("textFive", textFive.Text);
-                                updateitem.First().SetAttributeValue("textSix", textSix.Text);
+                                xElement.SetAttributeValue("textOne", textOne.Text);
+                                xElement.SetAttributeValue("textTwo", textTwo.Text);
+                                xElement.SetAttributeValue("textThree", textThree.Text);
+                                xElement.SetAttributeValue("textFour", textFour.Text);
+                                xElement.SetAttributeValue("textFive", textFive.Text);
+                                xElement.SetAttributeValue("textSix", textSix.Text);
                                 // Builds the total attribute name, e.g. "noon" gives "noonmoney".
                                 string totalmoney = timetitle + "money";
                                 updateitem.First().SetAttributeValue(totalmoney, dailymoney);
