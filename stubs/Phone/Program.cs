@@ -19,7 +19,6 @@ namespace Phone
 
         public static int Main()
         {
-            Console.OutputEncoding = System.Text.Encoding.UTF8;
             string manifest = Path.Combine(AppContext.BaseDirectory, "WMAppManifest.xml");
             string startPage = (string)XDocument.Load(manifest).Descendants("DefaultTask").First().Attribute("NavigationPage");
             if (!Run(() =>

@@ -39,6 +39,6 @@ namespace System.Windows.Media
             Color = color;
         }
 
-        public Color Color { get; set; }
+        public Color Color { get; private set; }
     }
 }

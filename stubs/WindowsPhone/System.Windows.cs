@@ -143,39 +143,24 @@ namespace System.Windows
     {
     }
 
+    /// <summary>
+    /// Lays out only; nothing is drawn, so the values are not kept.
+    /// </summary>
     public struct Thickness
     {
         public Thickness(double left, double top, double right, double bottom)
         {
-            Left = left;
-            Top = top;
-            Right = right;
-            Bottom = bottom;
         }
-
-        public double Left { get; }
-
-        public double Top { get; }
-
-        public double Right { get; }
-
-        public double Bottom { get; }
     }
 
+    /// <summary>
+    /// Lays out only; nothing is drawn, so the value is not kept.
+    /// </summary>
     public struct CornerRadius
     {
         public CornerRadius(double uniformRadius)
         {
-            TopLeft = TopRight = BottomRight = BottomLeft = uniformRadius;
         }
-
-        public double TopLeft { get; }
-
-        public double TopRight { get; }
-
-        public double BottomRight { get; }
-
-        public double BottomLeft { get; }
     }
 
     public static class MessageBox
