@@ -262,8 +262,7 @@ namespace PDIM
 
                     }
                     // The new project is appended only when no entry exists for this date and part
-                    // of the day; a repeat press only warns, and the totals below are still
-                    // recomputed.
+                    // of the day; a repeat press only warns and leaves the totals as they are.
                     if (jj != 1)
                     {
                         // Throws if the file has no "projects" root element; the file is created
@@ -289,7 +288,10 @@ namespace PDIM
                     }
                 }
             }
-
+            if (jj == 1)
+            {
+                return;
+            }
 
             /*
              * 一天总开销

@@ -51,9 +51,10 @@ namespace PDIM.Tests
                 TypeHours(phone, "1", "2", "3.5");
 
                 phone.Bar("录入");
+                phone.Type("textSix", "9");
                 phone.Bar("录入");
 
-                Assert.Equal(new[] { "成功录入信息！", "详细支出录入成功!", "请勿重复录入！", "详细支出录入成功!" }, phone.Messages);
+                Assert.Equal(new[] { "成功录入信息！", "详细支出录入成功!", "请勿重复录入！" }, phone.Messages);
                 XElement[] records = AppDriver.Records(Price.myclassfileName);
                 Assert.Equal(2, records.Length);
                 Assert.Equal(new[] { "10", "6.5", "16.5" }, AppDriver.Values(records[0], "morningmoney", "noonmoney", "dailymoney"));
