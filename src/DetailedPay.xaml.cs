@@ -203,8 +203,12 @@ namespace PDIM
         private void ApplicationBarIconButton_Click_1(object sender, EventArgs e)//录入事件
         {
             // Empty boxes become "0" so that Single.Parse below does not throw on "". Any other
-            // text that cannot be parsed still throws.
+            // text that cannot be parsed shows a message and saves nothing.
             this.ToZero();
+            if (!BoxesParse())
+            {
+                return;
+            }
             DataSourceClass dataSourceClass = new DataSourceClass
             {
                 _createdate = NavigationContext.QueryString["time"].ToString(),
@@ -400,6 +404,22 @@ namespace PDIM
                 textSix.Text = "0";
             }
         }
+        /// <summary>
+        /// The app bar takes no focus, so a box that still has it reaches 录入 and 修改 unchecked.
+        /// Text that does not parse shows a message, and the press then saves nothing.
+        /// </summary>
+        private bool BoxesParse()
+        {
+            float value;
+            if (float.TryParse(textOne.Text, out value) && float.TryParse(textTwo.Text, out value) &&
+                float.TryParse(textThree.Text, out value) && float.TryParse(textFour.Text, out value) &&
+                float.TryParse(textFive.Text, out value) && float.TryParse(textSix.Text, out value))
+            {
+                return true;
+            }
+            MessageBox.Show("请输入正确的金额！");
+            return false;
+        }
         private void ApplicationBarIconButton_Click_2(object sender, EventArgs e)//修改事件
         {
 
@@ -409,6 +429,10 @@ namespace PDIM
                 {
                     // Runs before the parse below so that empty boxes count as 0.
                     this.ToZero();
+                    if (!BoxesParse())
+                    {
+                        return;
+                    }
                     XDocument document = XDocument.Load(fileStream);
                     // Selected by date only. The loop finds this part's detail record, which takes
                     // the six boxes; the part total and dailymoney go to First(), the day's record.

@@ -279,7 +279,7 @@ namespace PDIM
                                     (string)el.Attribute("createdate").Value
                                 );
                     // A box that does not parse as a float throws here. The catch ends the method
-                    // with nothing saved and no message.
+                    // with nothing saved, and the save button shows a message.
                     try
                     {
                         //检索文件
@@ -305,6 +305,10 @@ namespace PDIM
                     }
                     catch (Exception)
                     {
+                        if (x != 0)
+                        {
+                            MessageBox.Show("请输入正确的金额！");
+                        }
                     }
                 }
             }
@@ -390,9 +394,17 @@ namespace PDIM
                                 from el in xDoc.Descendants("project")
                                 where (string)el.Attribute("createdate").Value == (string)NavigationContext.QueryString["time"].ToString()
                                 select el);
+                    float value;
                     if(query.Count() == 0)
                     {
                         MessageBox.Show("请先录入数据！");
+                    }
+                    // A box that does not parse shows a message, and the stored file keeps its old
+                    // values.
+                    else if (!float.TryParse(morningTxt.Text, out value) || !float.TryParse(noonTxt.Text, out value) ||
+                        !float.TryParse(afternoonTxt.Text, out value) || !float.TryParse(eveningTxt.Text, out value))
+                    {
+                        MessageBox.Show("请输入正确的金额！");
                     }
                     else
                     {
@@ -404,8 +416,6 @@ namespace PDIM
                     query.First().SetAttributeValue("eveningmoney", eveningTxt.Text);
 
                     float morning, noon, afternoon, evening;
-                    // A box that does not parse throws here, before the file is rewritten, so the
-                    // stored file keeps its old values.
                     morning = float.Parse(query.First().Attribute("morningmoney").Value);
                     noon = float.Parse(query.First().Attribute("noonmoney").Value);
                     afternoon = float.Parse(query.First().Attribute("afternoonmoney").Value);

@@ -269,8 +269,15 @@ namespace PDIM
                         // Only one standard is kept, always under id "1". Loading, changing and
                         // deleting all look it up by that id.
                         int id = 1;
-                        // A text that float.Parse cannot read throws here, inside the catch block,
-                        // so nothing is saved.
+                        // A text that float.Parse cannot read would throw here, inside the catch
+                        // block, so it shows a message and nothing is saved.
+                        float value;
+                        if (!float.TryParse(morningT.Text, out value) || !float.TryParse(noonT.Text, out value) ||
+                            !float.TryParse(afternoonT.Text, out value) || !float.TryParse(eveningT.Text, out value))
+                        {
+                            MessageBox.Show("请输入正确的金额！");
+                            return;
+                        }
                         float a = float.Parse(morningT.Text);
                         float b = float.Parse(noonT.Text);
                         float c = float.Parse(afternoonT.Text);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Controls;
 using System.Xml.Linq;
 using Xunit;
 
@@ -82,6 +83,32 @@ namespace PDIM.Tests
                 Assert.Equal(new[] { "5", "2", "3", "4", "0", "0" }, phone.Texts(Boxes));
                 phone.Open("//ShowPrice.xaml?time=20270301");
                 Assert.Equal(new[] { "14", "14", "5", "2" }, phone.Texts("PriceOne", "AllPrice", "Price1", "Price2"));
+            }
+        }
+
+        /// <summary>
+        /// The app bar takes no focus, so the box still holds the text as typed.
+        /// </summary>
+        [Fact]
+        public void EnterOrEditWithABoxThatDoesNotParseSavesNothing()
+        {
+            using (var phone = new AppDriver())
+            {
+                OpenPart(phone, "morning");
+                phone.Find<TextBox>("textTwo").Text = "abc";
+
+                phone.Bar("录入");
+
+                Assert.Single(AppDriver.Records(Price.myclassfileName));
+                TypeHours(phone, "1", "2");
+                phone.Bar("录入");
+                phone.Find<TextBox>("textTwo").Text = "abc";
+
+                phone.Bar("修改");
+
+                Assert.Equal(new[] { "成功录入信息！", "请输入正确的金额！", "详细支出录入成功!", "请输入正确的金额！" }, phone.Messages);
+                XElement[] records = AppDriver.Records(Price.myclassfileName);
+                Assert.Equal(new[] { "3", "2" }, new[] { (string)records[0].Attribute("morningmoney"), (string)records[1].Attribute("textTwo") });
             }
         }
 

@@ -31,8 +31,11 @@ namespace PDIM.Tests
             }
         }
 
+        /// <summary>
+        /// The app bar takes no focus, so the box still holds the text as typed.
+        /// </summary>
         [Fact]
-        public void SaveWithABoxThatDoesNotParseSavesNothing()
+        public void SaveOrEditWithABoxThatDoesNotParseSavesNothing()
         {
             using (var phone = new AppDriver())
             {
@@ -41,8 +44,15 @@ namespace PDIM.Tests
 
                 phone.Bar("save");
 
-                Assert.Empty(phone.Messages);
                 Assert.Empty(AppDriver.Records(Price.myclassfileName));
+                phone.Type("noonTxt", "2");
+                phone.Bar("save");
+                phone.Find<TextBox>("noonTxt").Text = "abc";
+
+                phone.Bar("edit");
+
+                Assert.Equal(new[] { "请输入正确的金额！", "成功录入信息！", "请输入正确的金额！" }, phone.Messages);
+                Assert.Equal("2", AppDriver.Values(AppDriver.Records(Price.myclassfileName).Single(), "noonmoney").Single());
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Controls;
 using Xunit;
 
 namespace PDIM.Tests
@@ -26,6 +27,21 @@ namespace PDIM.Tests
                 AssertStandard(AppDriver.Records(Price.standrdfileName).Single(), "1", "10", "15.5", "8", "0", "33.5");
                 phone.Open("//SetCommonSettings.xaml");
                 Assert.Equal(new[] { "10", "15.5", "8", "0" }, phone.Texts(Boxes));
+            }
+        }
+
+        [Fact]
+        public void SaveWithABoxThatDoesNotParseSavesNothing()
+        {
+            using (var phone = new AppDriver())
+            {
+                phone.Open("//SetCommonSettings.xaml");
+                phone.Find<TextBox>("noonT").Text = "abc";
+
+                phone.Bar("保存");
+
+                Assert.Equal(new[] { "请输入正确的金额！" }, phone.Messages);
+                Assert.Empty(AppDriver.Records(Price.standrdfileName));
             }
         }
 
