@@ -423,8 +423,9 @@ namespace PDIM
                     float total = morning+noon+afternoon+evening;
                     
                     query.First().SetAttributeValue("dailymoney", total);
-                    // Any timetitle attribute on the matched entry is dropped when it is edited.
-                    query.Attributes("timetitle").Remove();
+                    // Any timetitle attribute on the edited entry, the first of the day, is dropped;
+                    // the parts' detail records keep theirs.
+                    query.First().Attributes("timetitle").Remove();
 
                         // Same close, delete and rewrite pattern as in Loaded, so the file ends
                         // exactly at the new XML.

@@ -92,14 +92,18 @@ namespace PDIM.Tests
                 phone.Bar("edit");
                 phone.Type("morningTxt", "10");
                 phone.Bar("save");
-                phone.Type("noonTxt", "2.5");
+                phone.Tap("buttonNoon");
+                phone.Type("textOne", "2.5");
+                phone.Bar("录入");
+                phone.Back();
                 phone.Type("morningTxt", "1");
 
                 phone.Bar("edit");
 
-                Assert.Equal(new[] { "请先录入数据！", "成功录入信息！", "修改成功！" }, phone.Messages);
-                XElement day = AppDriver.Records(Price.myclassfileName).Single();
-                Assert.Equal(new[] { "20270301", "1", "2.5", "0", "0", "3.5" }, AppDriver.Values(day, Amounts));
+                Assert.Equal(new[] { "请先录入数据！", "成功录入信息！", "详细支出录入成功!", "修改成功！" }, phone.Messages);
+                XElement[] records = AppDriver.Records(Price.myclassfileName);
+                Assert.Equal(new[] { "20270301", "1", "2.5", "0", "0", "3.5" }, AppDriver.Values(records[0], Amounts));
+                Assert.Equal("noon", (string)records[1].Attribute("timetitle"));
             }
         }
 
